@@ -6,6 +6,7 @@ using Microsoft.Xna.Framework;
 using MonoMod.RuntimeDetour;
 
 namespace Celeste.Mod.MouseControls {
+    using Celeste = global::Celeste;
     public class MouseControlsModule : EverestModule {
 
         public static MouseControlsModule Instance;

@@ -4,6 +4,7 @@ using Microsoft.Xna.Framework;
 
 namespace Celeste.Mod.MouseControls
 {
+    using Celeste = global::Celeste;
     public class VirtualMouse
     {
         public class MouseJoystick : Monocle.VirtualJoystick.Node
