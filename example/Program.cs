@@ -1,8 +1,13 @@
-// Plays the mod loader's and the game's part: starts the mod, shows its options and saves them.
+// Plays the mod loader's and the game's part: starts the mod, shows its options and saves them, then plays a level with the mouse.
 using System;
+using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using Celeste;
 using Celeste.Mod.MouseControls;
+using Microsoft.Xna.Framework;
+using Microsoft.Xna.Framework.Input;
+using Monocle;
 
 new Celeste.Celeste();
 Input.Initialize();
@@ -20,6 +25,33 @@ PrintMenu("After pressing right on Control Scheme:");
 module.SaveSettings();
 Console.WriteLine("Saved " + module.SettingsPath + ":");
 Console.Write(File.ReadAllText(module.SettingsPath));
+
+var level = new Level();
+level.Add(new Player(new Vector2(100, 120)));
+level.LoadLevel(Player.IntroTypes.Respawn, true);
+Console.WriteLine("Level loaded from the loader; the cursor 60 px right of centre, left button down:");
+int wheel = 0;
+for (int frame = 1; frame <= 8; frame++) {
+    PlayFrame(ButtonState.Pressed);
+}
+Console.WriteLine("The wheel turned:");
+wheel += 120;
+PlayFrame(ButtonState.Released);
+
+level.Pause();
+Console.WriteLine("Paused; mouse aim in Aim: " + Input.Aim.Nodes.Any(node => node is VirtualMouse.MouseJoystick));
+level.EndPauseEffects();
+Console.WriteLine("Pause ended; mouse aim in Aim: " + Input.Aim.Nodes.Any(node => node is VirtualMouse.MouseJoystick));
+
+new LevelExit(level, LevelExit.Mode.SaveAndQuit);
+var inputs = new IEnumerable<object>[] { Input.Aim.Nodes, Input.MoveX.Nodes, Input.MoveY.Nodes, Input.GliderMoveY.Nodes, Input.Jump.Nodes, Input.Dash.Nodes, Input.Talk.Nodes, Input.Grab.Nodes };
+Console.WriteLine("Level left; mouse nodes in the inputs: " + inputs.SelectMany(nodes => nodes).Count(node => node is VirtualMouse.MouseJoystick or VirtualMouse.MouseX or VirtualMouse.MouseY or VirtualMouse.MouseBtn));
+module.Unload();
+
+void PlayFrame(ButtonState left) {
+    MInput.Update(new MouseState(Engine.Width / 2 + 60, Engine.Height / 2, wheel, left, ButtonState.Released, ButtonState.Released, ButtonState.Released, ButtonState.Released), new KeyboardState());
+    Console.WriteLine($"  Aim {Input.Aim.Value}, MoveX {Input.MoveX.Value}, MoveY {Input.MoveY.Value}, Jump {Input.Jump.Check}/{Input.Jump.Pressed}, Dash {Input.Dash.Check}/{Input.Dash.Pressed}, Grab {Input.Grab.Check}");
+}
 
 void PrintMenu(string title) {
     Console.WriteLine(title);

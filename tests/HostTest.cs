@@ -1,10 +1,12 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using Celeste;
 using Celeste.Mod.MouseControls;
 using Monocle;
 using Xunit;
+using Vector2 = Microsoft.Xna.Framework.Vector2;
 using ButtonState = Microsoft.Xna.Framework.Input.ButtonState;
 using Keys = Microsoft.Xna.Framework.Input.Keys;
 using KeyboardState = Microsoft.Xna.Framework.Input.KeyboardState;
@@ -47,6 +49,28 @@ namespace MouseControls.Tests {
 
         public void Dispose() {
             Module.Unload();
+        }
+
+        /// <summary>
+        /// Picks a control scheme in the menu, then loads a level with a player from the loader.
+        /// </summary>
+        protected Level StartLevel(int scheme) {
+            for (int i = 0; i < scheme; i++) {
+                Entry("Control Scheme").RightPressed();
+            }
+            var level = new Level();
+            level.Add(new Player(new Vector2(100, 120)));
+            level.LoadLevel(Player.IntroTypes.Respawn, true);
+            return level;
+        }
+
+        protected static int MouseNodes() {
+            var inputs = new IEnumerable<object>[] { Input.Aim.Nodes, Input.MoveX.Nodes, Input.MoveY.Nodes, Input.GliderMoveY.Nodes, Input.Jump.Nodes, Input.Dash.Nodes, Input.Talk.Nodes, Input.Grab.Nodes };
+            return inputs.SelectMany(nodes => nodes).Count(node => node is VirtualMouse.MouseJoystick or VirtualMouse.MouseX or VirtualMouse.MouseY or VirtualMouse.MouseBtn);
+        }
+
+        protected static int MouseAimNodes() {
+            return Input.Aim.Nodes.Count(node => node is VirtualMouse.MouseJoystick);
         }
 
         protected TextMenu.Item Entry(string label) {
