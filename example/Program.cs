@@ -1,4 +1,4 @@
-// Plays the mod loader's and the game's part: starts the mod, shows its options and saves them, then plays a level with the mouse.
+// Plays the mod loader's and the game's part: starts the mod, shows its options and saves them, then plays a level with the mouse and draws the aim indicator.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -37,6 +37,11 @@ for (int frame = 1; frame <= 8; frame++) {
 Console.WriteLine("The wheel turned:");
 wheel += 120;
 PlayFrame(ButtonState.Released);
+
+level.Render();
+foreach (var drawn in MTexture.Drawn) {
+    Console.WriteLine($"Drawn: {drawn.Texture} at {drawn.Position}, rotation {drawn.Rotation}");
+}
 
 level.Pause();
 Console.WriteLine("Paused; mouse aim in Aim: " + Input.Aim.Nodes.Any(node => node is VirtualMouse.MouseJoystick));
