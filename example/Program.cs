@@ -44,14 +44,18 @@ foreach (var drawn in MTexture.Drawn) {
 }
 
 level.Pause();
-Console.WriteLine("Paused; mouse aim in Aim: " + Input.Aim.Nodes.Any(node => node is VirtualMouse.MouseJoystick));
+Console.WriteLine("Paused; mouse aim in Aim: " + MouseAim());
 level.EndPauseEffects();
-Console.WriteLine("Pause ended; mouse aim in Aim: " + Input.Aim.Nodes.Any(node => node is VirtualMouse.MouseJoystick));
+Console.WriteLine("Pause ended; mouse aim in Aim: " + MouseAim());
 
 new LevelExit(level, LevelExit.Mode.SaveAndQuit);
 var inputs = new IEnumerable<object>[] { Input.Aim.Nodes, Input.MoveX.Nodes, Input.MoveY.Nodes, Input.GliderMoveY.Nodes, Input.Jump.Nodes, Input.Dash.Nodes, Input.Talk.Nodes, Input.Grab.Nodes };
 Console.WriteLine("Level left; mouse nodes in the inputs: " + inputs.SelectMany(nodes => nodes).Count(node => node is VirtualMouse.MouseJoystick or VirtualMouse.MouseX or VirtualMouse.MouseY or VirtualMouse.MouseBtn));
 module.Unload();
+
+bool MouseAim() {
+    return Input.Aim.Nodes.Any(node => node is VirtualMouse.MouseJoystick);
+}
 
 void PlayFrame(ButtonState left) {
     MInput.Update(new MouseState(Engine.Width / 2 + 60, Engine.Height / 2, wheel, left, ButtonState.Released, ButtonState.Released, ButtonState.Released, ButtonState.Released), new KeyboardState());

@@ -23,10 +23,12 @@ namespace Celeste.Mod {
         /// New settings, or the saved ones where the file exists; the YAML names are the properties' aliases.
         /// </summary>
         public void LoadSettings() {
-            _Settings = (EverestModuleSettings) Activator.CreateInstance(SettingsType);
             if (File.Exists(SettingsPath)) {
                 IDeserializer deserializer = new DeserializerBuilder().IgnoreUnmatchedProperties().Build();
                 _Settings = (EverestModuleSettings) deserializer.Deserialize(File.ReadAllText(SettingsPath), SettingsType);
+            }
+            else {
+                _Settings = (EverestModuleSettings) Activator.CreateInstance(SettingsType);
             }
         }
 

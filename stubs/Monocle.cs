@@ -104,18 +104,26 @@ namespace Monocle {
         }
     }
 
-    public class VirtualJoystick : VirtualInput {
-        public List<Node> Nodes;
+    /// <summary>
+    /// A virtual input made of nodes, each updated every frame.
+    /// </summary>
+    public abstract class VirtualInput<TNode> : VirtualInput where TNode : VirtualInput.Node {
+        public List<TNode> Nodes;
 
-        public VirtualJoystick(params Node[] nodes) {
+        public VirtualInput(TNode[] nodes) {
             Nodes = nodes.ToList();
         }
-
-        public Vector2 Value => Nodes.Select(node => node.Value).FirstOrDefault(value => value != Vector2.Zero);
 
         public override void Update() {
             Nodes.ForEach(node => node.Update());
         }
+    }
+
+    public class VirtualJoystick : VirtualInput<VirtualJoystick.Node> {
+        public VirtualJoystick(params Node[] nodes) : base(nodes) {
+        }
+
+        public Vector2 Value => Nodes.Select(node => node.Value).FirstOrDefault(value => value != Vector2.Zero);
 
         public new abstract class Node : VirtualInput.Node {
             public abstract Vector2 Value { get; }
@@ -135,18 +143,11 @@ namespace Monocle {
         }
     }
 
-    public class VirtualAxis : VirtualInput {
-        public List<Node> Nodes;
-
-        public VirtualAxis(params Node[] nodes) {
-            Nodes = nodes.ToList();
+    public class VirtualAxis : VirtualInput<VirtualAxis.Node> {
+        public VirtualAxis(params Node[] nodes) : base(nodes) {
         }
 
         public float Value => Nodes.Select(node => node.Value).FirstOrDefault(value => value != 0);
-
-        public override void Update() {
-            Nodes.ForEach(node => node.Update());
-        }
 
         public new abstract class Node : VirtualInput.Node {
             public abstract float Value { get; }
@@ -164,20 +165,13 @@ namespace Monocle {
         }
     }
 
-    public class VirtualButton : VirtualInput {
-        public List<Node> Nodes;
-
-        public VirtualButton(params Node[] nodes) {
-            Nodes = nodes.ToList();
+    public class VirtualButton : VirtualInput<VirtualButton.Node> {
+        public VirtualButton(params Node[] nodes) : base(nodes) {
         }
 
         public bool Check => Nodes.Any(node => node.Check);
         public bool Pressed => Nodes.Any(node => node.Pressed);
         public bool Released => Nodes.Any(node => node.Released);
-
-        public override void Update() {
-            Nodes.ForEach(node => node.Update());
-        }
 
         public new abstract class Node : VirtualInput.Node {
             public abstract bool Check { get; }
