@@ -79,14 +79,16 @@ namespace Celeste.Mod.MouseControls {
             // Runs for feather mode too so a joystick node left from a feather flight is cleared
             // on exit.
             if (MouseSettings.ControlSchemeOption != 0 || MouseSettings.FeatherMouse) {
+                bool mouseControls = Input.Jump.Nodes.Contains(Mouse.MouseJump);
                 Mouse.EnableMouseX(false);
                 Mouse.EnableMouseY(false);
                 Mouse.EnableMouseJoystick(false);
                 Mouse.EnableMouseControls(false);
                 Mouse.EnableMouseGliderMoveY(false);
-                // Restores keyboard nodes only for scheme 2, mirroring StartControls; if the
-                // scheme changed in between, the keyboard nodes are not restored.
-                if (MouseSettings.ControlSchemeOption == 2) {
+                // Restores keyboard nodes only for scheme 2 and only while StartControls' mouse
+                // buttons are in, mirroring StartControls, so a call each editor frame adds no
+                // second set; if the scheme changed in between, they are not restored.
+                if (MouseSettings.ControlSchemeOption == 2 && mouseControls) {
                     Mouse.EnableKeyboardAxis(true);
                     Mouse.EnableKeyboardJoystick(true);
                     Mouse.EnableKeyboardControls(true);

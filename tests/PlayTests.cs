@@ -1,5 +1,6 @@
 using System.Linq;
 using Celeste;
+using Celeste.Editor;
 using Celeste.Mod.MouseControls;
 using Monocle;
 using Xunit;
@@ -69,6 +70,12 @@ namespace MouseControls.Tests {
             Assert.Equal(aimNodes, Input.Aim.Nodes.Count);
             Frame(0, 0, key: Keys.Space);
             Assert.True(Input.Jump.Check);
+
+            // The map editor, open for frames, adds no second set of keyboard nodes.
+            var editor = new MapEditor();
+            editor.GainFocus();
+            editor.Update();
+            Assert.Equal(aimNodes, Input.Aim.Nodes.Count);
         }
 
         [Fact]
