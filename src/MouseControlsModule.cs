@@ -60,7 +60,7 @@ namespace Celeste.Mod.MouseControls {
         /// </summary>
         public void StartControls() {
 
-            if (MouseSettings.ControlSchemeOption != 0) {
+            if (MouseSettings.ControlSchemeOption != Globals.DEFAULT_CONTROL) {
                 Mouse.EnableMouseX(true);
                 Mouse.EnableMouseY(true);
                 Mouse.EnableMouseJoystick(true);
@@ -68,7 +68,7 @@ namespace Celeste.Mod.MouseControls {
                 if (MouseSettings.MouseGliderMoveY) {
                     Mouse.EnableMouseGliderMoveY(true);
                 }
-                if (MouseSettings.ControlSchemeOption == 2) {
+                if (MouseSettings.ControlSchemeOption == Globals.MOUSE_ONLY_CONTROL) {
                     Mouse.EnableKeyboardAxis(false);
                     Mouse.EnableKeyboardJoystick(false);
                     Mouse.EnableKeyboardControls(false);
@@ -78,7 +78,7 @@ namespace Celeste.Mod.MouseControls {
         public void StopControls() {
             // Runs for feather mode too so a joystick node left from a feather flight is cleared
             // on exit.
-            if (MouseSettings.ControlSchemeOption != 0 || MouseSettings.FeatherMouse) {
+            if (MouseSettings.ControlSchemeOption != Globals.DEFAULT_CONTROL || MouseSettings.FeatherMouse) {
                 bool mouseControls = Input.Jump.Nodes.Contains(Mouse.MouseJump);
                 Mouse.EnableMouseX(false);
                 Mouse.EnableMouseY(false);
@@ -88,7 +88,7 @@ namespace Celeste.Mod.MouseControls {
                 // Restores keyboard nodes only for scheme 2 and only while StartControls' mouse
                 // buttons are in, mirroring StartControls, so a call each editor frame adds no
                 // second set; if the scheme changed in between, they are not restored.
-                if (MouseSettings.ControlSchemeOption == 2 && mouseControls) {
+                if (MouseSettings.ControlSchemeOption == Globals.MOUSE_ONLY_CONTROL && mouseControls) {
                     Mouse.EnableKeyboardAxis(true);
                     Mouse.EnableKeyboardJoystick(true);
                     Mouse.EnableKeyboardControls(true);
@@ -133,7 +133,7 @@ namespace Celeste.Mod.MouseControls {
             var player = level.Tracker.GetEntity<Player>();
             // && binds tighter than ||, so any non-default scheme qualifies, and feather mode only
             // during a feather flight.
-            if (MouseSettings.ControlSchemeOption != 0 || MouseSettings.FeatherMouse && player != null && player.StateMachine.State == Player.StStarFly) {
+            if (MouseSettings.ControlSchemeOption != Globals.DEFAULT_CONTROL || MouseSettings.FeatherMouse && player != null && player.StateMachine.State == Player.StStarFly) {
                 // Mouse aim is dropped while paused, presumably so the menu cursor is not moved by
                 // mouse motion; EndPauseEffects adds it back.
                 Mouse.EnableMouseJoystick(false);
@@ -141,7 +141,7 @@ namespace Celeste.Mod.MouseControls {
         }
 
         public bool StartStarFly(On.Celeste.Player.orig_StartStarFly orig, Player self) {
-            if (MouseSettings.ControlSchemeOption == 0) {
+            if (MouseSettings.ControlSchemeOption == Globals.DEFAULT_CONTROL) {
                 // Skips when already flying, so grabbing a second feather mid-flight does not add
                 // the joystick node again.
                 if (MouseSettings.FeatherMouse && self.StateMachine.State != Player.StStarFly) {
@@ -152,7 +152,7 @@ namespace Celeste.Mod.MouseControls {
         }
 
         public void StarFlyEnd(On.Celeste.Player.orig_StarFlyEnd orig, Player self) {
-            if (MouseSettings.ControlSchemeOption == 0 && MouseSettings.FeatherMouse) {
+            if (MouseSettings.ControlSchemeOption == Globals.DEFAULT_CONTROL && MouseSettings.FeatherMouse) {
                 Mouse.EnableMouseJoystick(false);
             }
             orig(self);
@@ -160,7 +160,7 @@ namespace Celeste.Mod.MouseControls {
 
         public void Level_EndPauseEffects(On.Celeste.Level.orig_EndPauseEffects orig, Level self) {
             var player = self.Tracker.GetEntity<Player>();
-            if (MouseSettings.ControlSchemeOption != 0 || MouseSettings.FeatherMouse && player != null && player.StateMachine.State == Player.StStarFly) {
+            if (MouseSettings.ControlSchemeOption != Globals.DEFAULT_CONTROL || MouseSettings.FeatherMouse && player != null && player.StateMachine.State == Player.StStarFly) {
                 Mouse.EnableMouseJoystick(true);
             }
             orig(self);
@@ -184,7 +184,7 @@ namespace Celeste.Mod.MouseControls {
                     return;
                 }
 
-                if (MouseSettings.ControlSchemeOption != 0 || player.StateMachine.State == Player.StStarFly) {
+                if (MouseSettings.ControlSchemeOption != Globals.DEFAULT_CONTROL || player.StateMachine.State == Player.StStarFly) {
                     if (player.InControl && !player.TimePaused) {
                         Vector2 aim = Input.Aim.Value;
                         Vector2 lastAim = Input.LastAim;

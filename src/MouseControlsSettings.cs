@@ -73,33 +73,33 @@ namespace Celeste.Mod.MouseControls {
             ControlScheme = ControlSchemeNames[index];
             // Only switching from default to a mouse scheme forces these options; moving between 1
             // and 2 leaves them untouched.
-            if (index != 0 && previousControlScheme == 0) {
+            if (index != Globals.DEFAULT_CONTROL && previousControlScheme == Globals.DEFAULT_CONTROL) {
                 if (FeatherMouseOption != null) {
-                    FeatherMouseOption.Index = 0;
+                    FeatherMouseOption.Index = Globals.OFF;
                     FeatherMouseOption.Disabled = true;
                     // Passes false so featherMouseChanged does not reset the indicator that is set
                     // just below.
                     featherMouseChanged(false, false);
                 }
                 if (MouseGliderMoveYOption != null) {
-                    MouseGliderMoveYOption.Index = 1;
+                    MouseGliderMoveYOption.Index = Globals.ON;
                     MouseGliderMoveYOption.Disabled = false;
                     MouseGliderMoveY = true;
                 }
-                IndicatorDisplayOption.Index = 1;
+                IndicatorDisplayOption.Index = Globals.ON;
                 IndicatorDisplayOption.Disabled = false;
                 indicatorDisplayChanged(true);
                 MouseSensitivityOption.Disabled = false;
             }
-            else if (index == 0) {
+            else if (index == Globals.DEFAULT_CONTROL) {
                 // These options exist only when the menu was built outside a level, so this branch
                 // assumes that.
                 FeatherMouseOption.Disabled = false;
                 MouseGliderMoveYOption.Disabled = true;
-                if (FeatherMouseOption.Index == 0) {
+                if (FeatherMouseOption.Index == Globals.OFF) {
                     IndicatorDisplayOption.Disabled = true;
                 }
-                IndicatorDisplayOption.Index = 0;
+                IndicatorDisplayOption.Index = Globals.OFF;
                 indicatorDisplayChanged(false);
                 MouseSensitivityOption.Disabled = true;
             }
@@ -111,7 +111,7 @@ namespace Celeste.Mod.MouseControls {
             IndicatorDisplayOption.Change(index => indicatorDisplayChanged(index));
             // The indicator can be changed only when feather steering or a mouse scheme makes it
             // drawable.
-            IndicatorDisplayOption.Disabled = !FeatherMouse && ControlSchemeOption == 0;
+            IndicatorDisplayOption.Disabled = !FeatherMouse && ControlSchemeOption == Globals.DEFAULT_CONTROL;
         }
 
         private void indicatorDisplayChanged(bool index) {
@@ -122,16 +122,16 @@ namespace Celeste.Mod.MouseControls {
             if (!inGame) {
                 menu.Add(FeatherMouseOption = new TextMenu.OnOff("Mouse Feather Controls", FeatherMouse));
                 FeatherMouseOption.Change(index => featherMouseChanged(index, true));
-                FeatherMouseOption.Disabled = inGame || ControlSchemeOption != 0;
+                FeatherMouseOption.Disabled = inGame || ControlSchemeOption != Globals.DEFAULT_CONTROL;
             }
         }
 
         private void featherMouseChanged(bool index, bool updateIndicator) {
             FeatherMouse = index;
             if (updateIndicator) {
-                IndicatorDisplayOption.Index = index ? 1 : 0;
+                IndicatorDisplayOption.Index = index ? Globals.ON : Globals.OFF;
                 indicatorDisplayChanged(index);
-                if (!index && ControlSchemeOption == 0) {
+                if (!index && ControlSchemeOption == Globals.DEFAULT_CONTROL) {
                     IndicatorDisplayOption.Disabled = true;
                 }
                 else {
@@ -144,7 +144,7 @@ namespace Celeste.Mod.MouseControls {
             if (!inGame) {
                 menu.Add(MouseGliderMoveYOption = new TextMenu.OnOff("Mouse Jellyfish Controls", MouseGliderMoveY));
                 MouseGliderMoveYOption.Change(index => MouseGliderMoveY = index);
-                MouseGliderMoveYOption.Disabled = inGame || ControlSchemeOption == 0;
+                MouseGliderMoveYOption.Disabled = inGame || ControlSchemeOption == Globals.DEFAULT_CONTROL;
             }
         }
 
@@ -152,7 +152,7 @@ namespace Celeste.Mod.MouseControls {
             // An unmatched stored value falls back to index 0, which is 10%.
             menu.Add(MouseSensitivityOption = new TextMenu.Slider("Mouse Sensitivity", stringValue => MouseSensitivityStrings[stringValue], 0, MouseSensitivityStrings.Count - 1, Math.Max(0, MouseSensitivityStrings.IndexOf(MouseSensitivity))));
             MouseSensitivityOption.Change(value => mouseSensitivityChanged(value));
-            MouseSensitivityOption.Disabled = ControlSchemeOption == 0;
+            MouseSensitivityOption.Disabled = ControlSchemeOption == Globals.DEFAULT_CONTROL;
             // Applied right away so the mouse nodes get the stored sensitivity when the menu is
             // built.
             mouseSensitivityChanged(Math.Max(0, MouseSensitivityStrings.IndexOf(MouseSensitivity)));
