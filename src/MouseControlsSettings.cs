@@ -108,30 +108,30 @@ namespace Celeste.Mod.MouseControls {
 
         public void CreateIndicatorDisplayEntry(TextMenu menu, bool inGame) {
             menu.Add(IndicatorDisplayOption = new TextMenu.OnOff("Show Indicator", IndicatorDisplay));
-            IndicatorDisplayOption.Change(index => indicatorDisplayChanged(index));
+            IndicatorDisplayOption.Change(enabled => indicatorDisplayChanged(enabled));
             // The indicator can be changed only when feather steering or a mouse scheme makes it
             // drawable.
             IndicatorDisplayOption.Disabled = !FeatherMouse && ControlSchemeOption == Globals.DEFAULT_CONTROL;
         }
 
-        private void indicatorDisplayChanged(bool index) {
-            IndicatorDisplay = index;
+        private void indicatorDisplayChanged(bool enabled) {
+            IndicatorDisplay = enabled;
         }
 
         public void CreateFeatherMouseEntry(TextMenu menu, bool inGame) {
             if (!inGame) {
                 menu.Add(FeatherMouseOption = new TextMenu.OnOff("Mouse Feather Controls", FeatherMouse));
-                FeatherMouseOption.Change(index => featherMouseChanged(index, true));
+                FeatherMouseOption.Change(enabled => featherMouseChanged(enabled, true));
                 FeatherMouseOption.Disabled = inGame || ControlSchemeOption != Globals.DEFAULT_CONTROL;
             }
         }
 
-        private void featherMouseChanged(bool index, bool updateIndicator) {
-            FeatherMouse = index;
+        private void featherMouseChanged(bool enabled, bool updateIndicator) {
+            FeatherMouse = enabled;
             if (updateIndicator) {
-                IndicatorDisplayOption.Index = index ? Globals.ON : Globals.OFF;
-                indicatorDisplayChanged(index);
-                if (!index && ControlSchemeOption == Globals.DEFAULT_CONTROL) {
+                IndicatorDisplayOption.Index = enabled ? Globals.ON : Globals.OFF;
+                indicatorDisplayChanged(enabled);
+                if (!enabled && ControlSchemeOption == Globals.DEFAULT_CONTROL) {
                     IndicatorDisplayOption.Disabled = true;
                 }
                 else {
@@ -143,14 +143,14 @@ namespace Celeste.Mod.MouseControls {
         public void CreateMouseGliderMoveYEntry(TextMenu menu, bool inGame) {
             if (!inGame) {
                 menu.Add(MouseGliderMoveYOption = new TextMenu.OnOff("Mouse Jellyfish Controls", MouseGliderMoveY));
-                MouseGliderMoveYOption.Change(index => MouseGliderMoveY = index);
+                MouseGliderMoveYOption.Change(enabled => MouseGliderMoveY = enabled);
                 MouseGliderMoveYOption.Disabled = inGame || ControlSchemeOption == Globals.DEFAULT_CONTROL;
             }
         }
 
         public void CreateMouseSensitivityEntry(TextMenu menu, bool inGame) {
             // An unmatched stored value falls back to index 0, which is 10%.
-            menu.Add(MouseSensitivityOption = new TextMenu.Slider("Mouse Sensitivity", stringValue => MouseSensitivityStrings[stringValue], 0, MouseSensitivityStrings.Count - 1, Math.Max(0, MouseSensitivityStrings.IndexOf(MouseSensitivity))));
+            menu.Add(MouseSensitivityOption = new TextMenu.Slider("Mouse Sensitivity", index => MouseSensitivityStrings[index], 0, MouseSensitivityStrings.Count - 1, Math.Max(0, MouseSensitivityStrings.IndexOf(MouseSensitivity))));
             MouseSensitivityOption.Change(value => mouseSensitivityChanged(value));
             MouseSensitivityOption.Disabled = ControlSchemeOption == Globals.DEFAULT_CONTROL;
             // Applied right away so the mouse nodes get the stored sensitivity when the menu is
@@ -161,10 +161,10 @@ namespace Celeste.Mod.MouseControls {
         private void mouseSensitivityChanged(int index) {
             MouseSensitivity = MouseSensitivityStrings[index];
             // Index 9 ("100%") gives 1.0; index 19 gives 2.0.
-            float percent = (float) (index+1) / 10f;
-            Mouse.MouseJoystick.Sensitivity = percent;
-            Mouse.MouseX.Sensitivity = percent;
-            Mouse.MouseY.Sensitivity = percent;
+            float sensitivity = (index+1) / 10f;
+            Mouse.MouseJoystick.Sensitivity = sensitivity;
+            Mouse.MouseX.Sensitivity = sensitivity;
+            Mouse.MouseY.Sensitivity = sensitivity;
         }
     }
 }
