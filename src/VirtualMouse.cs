@@ -67,14 +67,14 @@ namespace Celeste.Mod.MouseControls
 
                     // Movement accumulates into trueValue, so the stick holds its last direction
                     // after the mouse stops instead of springing back to zero.
-                    Vector2 temp = trueValue + addVector;
+                    Vector2 sum = trueValue + addVector;
 
                     // Past the unit circle the sum is scaled back to length 1 with its direction
                     // kept, so pushing further only turns the stick.
-                    if (temp.LengthSquared() > 1)
-                        trueValue = Calc.AngleToVector((float) Math.Atan2(temp.Y, temp.X), 1);
+                    if (sum.LengthSquared() > 1)
+                        trueValue = Calc.AngleToVector((float) Math.Atan2(sum.Y, sum.X), 1);
                     else
-                        trueValue = temp;
+                        trueValue = sum;
 
                     // The deadzone masks only the reported value; trueValue keeps building up
                     // underneath it.
